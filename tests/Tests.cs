@@ -1,0 +1,56 @@
+using UnityEngine;
+using Xunit;
+
+// One class, as the stand-in's scene is static.
+public class MiniGunTests
+{
+	readonly MiniGun_FireScript_Handler gun;
+
+	public MiniGunTests()
+	{
+		PlayerLoop.Clear();
+		gun = Program.LayOutScene();
+	}
+
+	string Play(int frames, bool fire)
+	{
+		gun.fireButton_State(fire);
+		for (int i = 0; i < frames; i++)
+			PlayerLoop.PlayFrame(0.1f);
+		return Program.Status(gun);
+	}
+
+	[Fact]
+	public void HoldingFireHitsTheEnemyAndLettingGoStopsIt()
+	{
+		Assert.Matches("points 9[3-7],.*flash True, tracer True, sound True", Play(1, true));
+		Assert.Contains("impacts 10 at z 19.5,", Play(9, true));
+		Assert.Matches("impacts 0,.*flash False, tracer False, sound False", Play(11, false));
+		SoundManager_Script._instance = null;
+		Assert.Contains("impacts 1 at", Play(1, true));
+	}
+
+	[Theory]
+	[InlineData(true, "1.0")]
+	[InlineData(false, "2.0")]
+	public void ShellsComeEveryTenthOfASecondUntilRelease(bool gunOne, string ejectorZ)
+	{
+		gun.gunOne = gunOne;
+		Play(10, true);
+		Assert.Contains($"shells 10 at z {ejectorZ},", Play(3, false));
+	}
+
+	[Fact]
+	public void TheFirstColliderOnTheLineIsHitAndOnlySceneryGetsEffects()
+	{
+		var rock = GameObject.FindGameObjectWithTag("Envirenment");
+		rock.transform.position = new Vector3(0, 0, 10);
+		Play(1, true);
+		rock.tag = "Untagged";
+		Assert.Matches("points 100,.*impacts 1 at z 9.5,", Play(1, true));
+		rock.tag = "Envirenment";
+		rock.transform.position = new Vector3(0, 0, 40);
+		GameObject.FindGameObjectWithTag("Enemy").GetComponent<CharacterDamage>().hitPoints = 1;
+		Assert.Contains("at z 39.5,", Play(2, true));
+	}
+}
