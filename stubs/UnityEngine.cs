@@ -92,6 +92,7 @@ public class Transform : Component
 	readonly List<Transform> children = new();
 	public Transform GetChild(int index) => children[index];
 	public void SetParent(Transform parent) => parent?.children.Add(this);
+	public void Rotate(float x, float y, float z) => rotation.eulerAngles += new Vector3(x, y, z);
 }
 
 public class SphereCollider : Component { public float radius = 0.5f; }

@@ -21,11 +21,11 @@ public class MiniGunTests
 	}
 
 	[Fact]
-	public void HoldingFireHitsTheEnemyAndLettingGoStopsIt()
+	public void HoldingFireSpinsAndHitsAndLettingGoStopsIt()
 	{
-		Assert.Matches("points 9[3-7],.*flash True, tracer True, sound True", Play(1, true));
-		Assert.Contains("impacts 10 at z 19.5,", Play(9, true));
-		Assert.Matches("impacts 0,.*flash False, tracer False, sound False", Play(11, false));
+		Assert.Matches("points 9[3-7],.*barrel 60°.*flash True, tracer True, sound True", Play(1, true));
+		Assert.Contains("impacts 10 at z 19.5, barrel 600°", Play(9, true));
+		Assert.Matches("impacts 0, barrel 600°.*flash False, tracer False, sound False", Play(11, false));
 		SoundManager_Script._instance = null;
 		Assert.Contains("impacts 1 at", Play(1, true));
 	}
