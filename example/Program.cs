@@ -52,7 +52,7 @@ public static class Program
 	{
 		var barrel = gun.miniGun_FrontSideRotator.transform;
 		return $"enemy hit points {enemy.hitPoints}, " +
-			$"shells {Count("Shell")}, impacts {Count("Impact")}, barrel {barrel.rotation.eulerAngles.z:0}°, " +
+			$"shells {Count("Shell")}, impacts {Count("Impact")}, barrel {barrel.rotation.eulerAngles.z:0}°, locked {gun.isTargetLocked}, " +
 			$"flash {barrel.GetChild(0).GetComponent<MeshRenderer>().enabled}, tracer {gun.bulletTracer.GetComponent<ParticleSystem>().emission.enabled}, " +
 			$"sound {SoundManager_Script._instance?.GetComponent<AudioSource>().isPlaying}";
 	}

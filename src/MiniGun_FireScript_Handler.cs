@@ -65,6 +65,11 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
         {
             if (hit.transform.CompareTag("Enemy"))
             {
+                if (!onceAgain && !isTargetLocked)
+                {
+                    onceAgain = true;
+                    StartCoroutine("scanTarget");
+                }
                 if (gunStartFiring)
                 {
                     ApplyDamage(hit.transform.gameObject);

@@ -48,9 +48,19 @@ public class MiniGunTests
 		Play(1, true);
 		rock.tag = "Untagged";
 		Assert.Matches("points 100,.*impacts 1 at z 9.5,", Play(1, true));
+		Assert.False(gun.scanner.activeSelf);
 		rock.tag = "Envirenment";
 		rock.transform.position = new Vector3(0, 0, 40);
 		GameObject.FindGameObjectWithTag("Enemy").GetComponent<CharacterDamage>().hitPoints = 1;
 		Assert.Contains("at z 39.5,", Play(2, true));
+	}
+
+	[Fact]
+	public void AimingAtAnEnemyScansThenLocksIt()
+	{
+		Play(1, false);
+		Assert.True(gun.scanner.activeSelf);
+		Assert.Contains("locked True", Play(6, false));
+		Assert.True(gun.targetLocked.activeSelf && !gun.scanner.activeSelf);
 	}
 }
