@@ -105,7 +105,7 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
             firing = true;
             stopping = false;
 
-            // once keeps a single shell-ejection loop alive; it is reset only when firing stops.
+            // once keeps a single shell-ejection loop alive; it is reset when that loop ends.
             if (!once)
             {
                 once = true;
@@ -114,9 +114,9 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
 
             ParticleSystem.EmissionModule eMod = pst.emission;
             eMod.enabled = true;
-            // The firing sound is restarted every frame while the trigger is held, and is skipped
+            // The firing sound starts when it is not playing, so it plays through, and is skipped
             // when no sound manager exists.
-            if (SoundManager_Script._instance != null)
+            if (SoundManager_Script._instance != null && !SoundManager_Script._instance.GetComponent<AudioSource>().isPlaying)
             {
                 SoundManager_Script._instance.transform.GetChild(2).GetComponent<AudioSource>().Play();
                 SoundManager_Script._instance.otherSfx_Sounds(SoundManager_Script._instance.miniGunFireSound, true);
@@ -127,7 +127,6 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
         else if (gunStartFiring == false)
         {
             newTarget = null;
-            once = false;
             firing = false;
             stopping = true;
 
@@ -162,6 +161,8 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
             }
             StartCoroutine("spawnEmptyBullets");
         }
+        else
+            once = false;
 
 
     }
@@ -184,9 +185,9 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
     {
         if (gunStartFiring)
         {
-            // Random.Range with ints excludes the upper bound, so each frame deals 3 to 7 damage,
+            // Random.Range with ints excludes the upper bound, so each 0.1 s deals 3 to 7 damage,
             // credited to the player.
-            enemyObject.GetComponent<CharacterDamage>().ApplyDamage(Random.Range(3, 8), Vector3.zero, Vector3.zero, 
+            enemyObject.GetComponent<CharacterDamage>().ApplyDamage(Random.Range(3, 8) * 10 * Time.deltaTime, Vector3.zero, Vector3.zero, 
                             player.transform, true, false, null, 0f);
         }
 

@@ -105,7 +105,9 @@ public class AudioSource : Component
 {
 	public AudioClip clip;
 	public bool isPlaying;
-	public void Play() => isPlaying = true;
+	float start;
+	public float time => Time.time - start;
+	public void Play() => (isPlaying, start) = (true, Time.time);
 	public void Stop() => isPlaying = false;
 }
 
@@ -156,7 +158,6 @@ public class MonoBehaviour : Component
 	}
 }
 
-// Unity's player loop: plays a frame, or empties the scene.
 public static class PlayerLoop
 {
 	public static void PlayFrame(float deltaTime)

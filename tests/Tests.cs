@@ -1,7 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-// One class, as the stand-in's scene is static.
 public class MiniGunTests
 {
 	readonly MiniGun_FireScript_Handler gun;
@@ -12,20 +11,21 @@ public class MiniGunTests
 		gun = Program.LayOutScene();
 	}
 
-	string Play(int frames, bool fire)
+	string Play(int frames, bool fire, float step = 0.1f)
 	{
 		gun.fireButton_State(fire);
 		for (int i = 0; i < frames; i++)
-			PlayerLoop.PlayFrame(0.1f);
+			PlayerLoop.PlayFrame(step);
 		return Program.Status(gun);
 	}
 
 	[Fact]
 	public void HoldingFireSpinsAndHitsAndLettingGoStopsIt()
 	{
-		Assert.Matches("points 9[3-7],.*barrel 60°.*flash True, tracer True, sound True", Play(1, true));
-		Assert.Contains("impacts 10 at z 19.5, barrel 600°", Play(9, true));
-		Assert.Matches("impacts 0, barrel 600°.*flash False, tracer False, sound False", Play(11, false));
+		Assert.Matches("points (65|[78][05]),.*barrel 300°.*flash True, tracer True, sound True", Play(1, true, 0.5f));
+		Assert.Contains("impacts 10 at z 19.5, barrel 840°", Play(9, true));
+		Assert.Equal(0.9f, SoundManager_Script._instance.GetComponent<AudioSource>().time, 3);
+		Assert.Matches("impacts 0, barrel 840°.*flash False, tracer False, sound False", Play(11, false));
 		SoundManager_Script._instance = null;
 		Assert.Contains("impacts 1 at", Play(1, true));
 	}
