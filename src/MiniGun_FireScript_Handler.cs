@@ -44,7 +44,7 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
         mfh = this;
         pst = bulletTracer.GetComponent<ParticleSystem>();
 
-        player = GameObject.FindGameObjectWithTag("Player").gameObject;
+        player = GameObject.FindGameObjectWithTag("Player");
     }
     IEnumerator scanTarget()
     {

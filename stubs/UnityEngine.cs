@@ -50,7 +50,6 @@ public class GameObject : Object
 	public string tag = "Untagged";
 	public bool activeSelf = true;
 	public Transform transform { get; }
-	public GameObject gameObject => this;
 
 	public GameObject(string name)
 	{
