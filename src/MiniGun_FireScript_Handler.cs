@@ -200,9 +200,8 @@ public class MiniGun_FireScript_Handler : MonoBehaviour
 
     void spawnParticle(Transform obj, Vector3 pos)
     {
-        GameObject temp = Instantiate(fireParticle, pos, obj.rotation);
         // Impact effects are destroyed after one second so repeated hits do not pile up objects.
-        Destroy(temp, 1);
+        Destroy(Instantiate(fireParticle, pos, obj.rotation), 1);
     }
 
 
